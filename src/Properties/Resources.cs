@@ -1,0 +1,25 @@
+namespace MOHQueryLauncher.Properties
+{
+    /// <summary>
+    /// Strongly typed access to Resources.resx.
+    /// </summary>
+    internal class Resources
+    {
+        private static System.Resources.ResourceManager resourceMan;
+        internal static System.Resources.ResourceManager ResourceManager
+        {
+            get
+            {
+                if (resourceMan == null)
+                {
+                    resourceMan = new System.Resources.ResourceManager("MOHQueryLauncher.Properties.Resources", typeof(Resources).Assembly);
+                }
+                return resourceMan;
+            }
+        }
+        internal static System.Drawing.Bitmap bw_Cross
+        {
+            get { return (System.Drawing.Bitmap)ResourceManager.GetObject("bw_Cross"); }
+        }
+    }
+}
