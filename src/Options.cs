@@ -402,7 +402,7 @@ namespace MOHQueryLauncher
                     else
                     {
                         verString += ",";
-                        MessageBox.Show("Minutes must be greater than or equal to 5.  The list will refresh in 8 minutes by default.  Try another number.", "Info", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+                        MessageBox.Show("Minutes must be greater than or equal to 5.  The list will refresh in 5 minutes by default.  Try another number.", "Info", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                     }
                 }
                 else
