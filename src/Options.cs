@@ -364,12 +364,13 @@ namespace MOHQueryLauncher
             // Field order is fixed: path, skip intro, refresh minutes, show empty, disable auto
             // refresh, show offline, show local IP, extra parameters, query timeout, logging. That
             // makes 10 fields and 9 commas. An empty field means the value was blank or rejected.
+            // A comma in the path or the parameters is written as %2C, and % as %25.
             string verString = "";
 
             // PATH
             if (mohPathTxt.Text != string.Empty)
             {
-                verString += mohPathTxt.Text + ",";
+                verString += mohPathTxt.Text.Replace("%", "%25").Replace(",", "%2C") + ",";
             }
             else
             {
@@ -480,7 +481,7 @@ namespace MOHQueryLauncher
             // ADDITIONAL COMMAND LINE PARAMETERS
             if (addCmdTxt.Text != string.Empty)
             {
-                verString += addCmdTxt.Text + ",";
+                verString += addCmdTxt.Text.Replace("%", "%25").Replace(",", "%2C") + ",";
             }
             else
             {

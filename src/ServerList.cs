@@ -66,19 +66,20 @@ namespace MOHQueryLauncher
         /// <summary>
         /// Reads the line that Options writes: path, skip intro, refresh minutes, show empty,
         /// disable auto refresh, show offline, show local IP, extra parameters, query timeout in
-        /// seconds, logging. An empty field, or no file at all, gives the default.
+        /// seconds, logging. An empty field, or no file at all, gives the default. The path and the
+        /// parameters hold a comma as %2C and % as %25.
         /// </summary>
         private void readOptions()
         {
             string[] field = File.Exists(optionsFile) ? File.ReadAllText(optionsFile).Split(',') : new string[10];
-            MOHAAPath = field[0] ?? string.Empty;
+            MOHAAPath = (field[0] ?? string.Empty).Replace("%2C", ",").Replace("%25", "%");
             skipIntro = intField(field[1], 0);
             timerCurrentMinutes = intField(field[2], 5);
             showEmptyServers = intField(field[3], 0);
             timerEnabledOption = intField(field[4], 0) == 1 ? 0 : 1;
             showOfflineServers = intField(field[5], 0);
             showPrivateServers = intField(field[6], 0);
-            addDefaultParams = field[7] ?? string.Empty;
+            addDefaultParams = (field[7] ?? string.Empty).Replace("%2C", ",").Replace("%25", "%");
             queryTimeout = string.IsNullOrEmpty(field[8]) ? 1500 : Convert.ToInt32(field[8]) * 1000;
             useLogFile = intField(field[9], 0);
         }

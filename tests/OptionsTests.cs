@@ -131,19 +131,20 @@ public class OptionsTests : IDisposable
         WithOptions(list, options =>
         {
             saved = options;
+            Get<TextBox>(options, "mohPathTxt").Text = "C:\\Games\\MOH, AA";
             Get<TextBox>(options, "refreshMinutes").Text = "7";
-            Get<TextBox>(options, "addCmdTxt").Text = "+set fps 1";
+            Get<TextBox>(options, "addCmdTxt").Text = "+set fps 1,+set name 50%";
             Get<TextBox>(options, "queryTimeoutTxt").Text = "4";
             Get<CheckBox>(options, "disableAutoRefreshCB").Checked = true;
             Get<CheckBox>(options, "enableLogCB").Checked = true;
             Get<Button>(options, "saveButton").PerformClick();
         });
-        Assert.Equal(",,7,0,1,0,0,+set fps 1,4,1", File.ReadAllText(optionsFile));
+        Assert.Equal("C:\\Games\\MOH%2C AA,,7,0,1,0,0,+set fps 1%2C+set name 50%25,4,1", File.ReadAllText(optionsFile));
         Assert.Equal(new[] { "Success: Your options have been successfully saved!" }, dialogs);
         Assert.True(saved.IsDisposed);
         WithOptions(list, options =>
         {
-            Assert.Equal(new[] { "7", "+set fps 1", "4" }, new[] { "refreshMinutes", "addCmdTxt", "queryTimeoutTxt" }.Select(n => Get<TextBox>(options, n).Text));
+            Assert.Equal(new[] { "C:\\Games\\MOH, AA", "7", "+set fps 1,+set name 50%", "4" }, new[] { "mohPathTxt", "refreshMinutes", "addCmdTxt", "queryTimeoutTxt" }.Select(n => Get<TextBox>(options, n).Text));
             Assert.True(Get<CheckBox>(options, "disableAutoRefreshCB").Checked);
             Assert.True(Get<CheckBox>(options, "enableLogCB").Checked);
             options.Close();
