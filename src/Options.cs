@@ -25,7 +25,7 @@ namespace MOHQueryLauncher
         private PictureBox pictureBox1;
         private Label label1;
         private TextBox refreshMinutes;
-        private Label refreshSecondsLabel;
+        private Label refreshMinutesLabel;
         private Button detectMOHAAPathFromRegistryButton;
         private CheckBox startCB;
         private CheckBox showEmptyCB;
@@ -58,7 +58,7 @@ namespace MOHQueryLauncher
         	this.openFileDialog = new System.Windows.Forms.OpenFileDialog();
         	this.label1 = new System.Windows.Forms.Label();
         	this.refreshMinutes = new System.Windows.Forms.TextBox();
-        	this.refreshSecondsLabel = new System.Windows.Forms.Label();
+        	this.refreshMinutesLabel = new System.Windows.Forms.Label();
         	this.detectMOHAAPathFromRegistryButton = new System.Windows.Forms.Button();
         	this.startCB = new System.Windows.Forms.CheckBox();
         	this.showEmptyCB = new System.Windows.Forms.CheckBox();
@@ -148,15 +148,15 @@ namespace MOHQueryLauncher
         	this.refreshMinutes.Size = new System.Drawing.Size(63, 26);
         	this.refreshMinutes.TabIndex = 8;
         	// 
-        	// refreshSecondsLabel
+        	// refreshMinutesLabel
         	// 
-        	this.refreshSecondsLabel.AutoSize = true;
-        	this.refreshSecondsLabel.Font = new System.Drawing.Font("Microsoft Sans Serif", 12F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
-        	this.refreshSecondsLabel.Location = new System.Drawing.Point(22, 182);
-        	this.refreshSecondsLabel.Name = "refreshSecondsLabel";
-        	this.refreshSecondsLabel.Size = new System.Drawing.Size(202, 20);
-        	this.refreshSecondsLabel.TabIndex = 7;
-        	this.refreshSecondsLabel.Text = "Refresh Every Nth Minutes:";
+        	this.refreshMinutesLabel.AutoSize = true;
+        	this.refreshMinutesLabel.Font = new System.Drawing.Font("Microsoft Sans Serif", 12F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+        	this.refreshMinutesLabel.Location = new System.Drawing.Point(22, 182);
+        	this.refreshMinutesLabel.Name = "refreshMinutesLabel";
+        	this.refreshMinutesLabel.Size = new System.Drawing.Size(202, 20);
+        	this.refreshMinutesLabel.TabIndex = 7;
+        	this.refreshMinutesLabel.Text = "Refresh Every Nth Minutes:";
         	// 
         	// detectMOHAAPathFromRegistryButton
         	// 
@@ -306,7 +306,7 @@ namespace MOHQueryLauncher
         	this.Controls.Add(this.showEmptyCB);
         	this.Controls.Add(this.startCB);
         	this.Controls.Add(this.detectMOHAAPathFromRegistryButton);
-        	this.Controls.Add(this.refreshSecondsLabel);
+        	this.Controls.Add(this.refreshMinutesLabel);
         	this.Controls.Add(this.refreshMinutes);
         	this.Controls.Add(this.label1);
         	this.Controls.Add(this.pictureBox1);
