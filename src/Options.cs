@@ -365,26 +365,26 @@ namespace MOHQueryLauncher
             // refresh, show offline, show local IP, extra parameters, query timeout, logging. That
             // makes 10 fields and 9 commas. An empty field means the value was blank or rejected.
             // A comma in the path or the parameters is written as %2C, and % as %25.
-            string verString = "";
+            string optionsLine = "";
 
             // PATH
             if (mohPathTxt.Text != string.Empty)
             {
-                verString += mohPathTxt.Text.Replace("%", "%25").Replace(",", "%2C") + ",";
+                optionsLine += mohPathTxt.Text.Replace("%", "%25").Replace(",", "%2C") + ",";
             }
             else
             {
-                verString += ",";
+                optionsLine += ",";
             }
 
             // Skip Intro
             if (skipIntroCB.Checked)
             {
-                verString += "1" + ",";
+                optionsLine += "1" + ",";
             }
             else
             {
-                verString += ",";
+                optionsLine += ",";
             }
 
             // Refresh List Every Nth Minutes
@@ -398,23 +398,23 @@ namespace MOHQueryLauncher
                 {
                     if (Convert.ToInt32(refreshMinutes.Text) >= 5)
                     {
-                        verString += refreshMinutes.Text + ",";
+                        optionsLine += refreshMinutes.Text + ",";
                     }
                     else
                     {
-                        verString += ",";
+                        optionsLine += ",";
                         MessageBox.Show("Minutes must be greater than or equal to 5.  The list will refresh in 5 minutes by default.  Try another number.", "Info", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                     }
                 }
                 else
                 {
-                    verString += ",";
+                    optionsLine += ",";
                     MessageBox.Show(refreshMinutes.Text + " is not a valid number!  The list will refresh in 5 minutes by default.  Try another number", "Info", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                 }
             }
             else
             {
-                verString += ",";
+                optionsLine += ",";
             }
 
             // Start With Windows
@@ -441,51 +441,51 @@ namespace MOHQueryLauncher
             // SHOW EMPTY SERVERS
             if (showEmptyCB.Checked == true)
             {
-                verString += "1" + ",";
+                optionsLine += "1" + ",";
             }
             else
             {
-                verString += "0" + ",";
+                optionsLine += "0" + ",";
             }
 
             // DISABLE AUTO REFRESH
             if (disableAutoRefreshCB.Checked == true)
             {
-                verString += "1" + ",";
+                optionsLine += "1" + ",";
             }
             else
             {
-                verString += "0" + ",";
+                optionsLine += "0" + ",";
             }
 
             // SHOW OFFLINE SERVERS
             if (showOfflineCB.Checked == true)
             {
-                verString += "1" + ",";
+                optionsLine += "1" + ",";
             }
             else
             {
-                verString += "0" + ",";
+                optionsLine += "0" + ",";
             }
 
             // SHOW LOCAL IP SERVERS
             if (showLocalIPCB.Checked == true)
             {
-                verString += "1" + ",";
+                optionsLine += "1" + ",";
             }
             else
             {
-                verString += "0" + ",";
+                optionsLine += "0" + ",";
             }
 
             // ADDITIONAL COMMAND LINE PARAMETERS
             if (addCmdTxt.Text != string.Empty)
             {
-                verString += addCmdTxt.Text.Replace("%", "%25").Replace(",", "%2C") + ",";
+                optionsLine += addCmdTxt.Text.Replace("%", "%25").Replace(",", "%2C") + ",";
             }
             else
             {
-                verString += ",";
+                optionsLine += ",";
             }
 
             // QUERY TIMEOUT
@@ -496,32 +496,32 @@ namespace MOHQueryLauncher
                 // non-integer entry writes an empty field without any message.
                 if (queryTemp > 1)
                 {
-                    verString += queryTimeoutTxt.Text + ",";
+                    optionsLine += queryTimeoutTxt.Text + ",";
                 }
                 else
                 {
-                    verString += ",";
+                    optionsLine += ",";
                     MessageBox.Show(queryTimeoutTxt.Text + " is not a valid number!  The valid range is above 2 seconds.  Try another number.", "Info", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                 }
             }
             else
             {
-                verString += ",";
+                optionsLine += ",";
             }
 
             // LOG FILE
             if (enableLogCB.Checked == true)
             {
                 // The last field has no trailing comma.
-                verString += "1";
+                optionsLine += "1";
             }
             else
             {
-                verString += "0";
+                optionsLine += "0";
             }
 
             // WRITE OUT THE FILE
-            System.IO.File.WriteAllText(_openForm.optionsFile, verString);
+            System.IO.File.WriteAllText(_openForm.optionsFile, optionsLine);
 
             {
                 success saveSuccess = new success("Your options have been successfully saved!");
