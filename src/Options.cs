@@ -425,7 +425,7 @@ namespace MOHQueryLauncher
                 using (ShellLinkNS.ShellLink shellLink = new ShellLinkNS.ShellLink())
                 {
                     shellLink.Target = Application.ExecutablePath;
-                    shellLink.WorkingDirectory = System.IO.Path.GetDirectoryName(Application.ExecutablePath); ;
+                    shellLink.WorkingDirectory = System.IO.Path.GetDirectoryName(Application.ExecutablePath);
                     shellLink.Description = "Medal of Honor: Query Client";
                     shellLink.DisplayMode = ShellLinkNS.ShellLink.LinkDisplayMode.edmNormal;
                     shellLink.Save(pathToStartUp + "\\\\mohquery.lnk");
@@ -491,10 +491,9 @@ namespace MOHQueryLauncher
             // QUERY TIMEOUT
             if (queryTimeoutTxt.Text != string.Empty && _openForm.isInteger(queryTimeoutTxt.Text))
             {
-                int queryTemp = Convert.ToInt32(queryTimeoutTxt.Text);
                 // Only whole seconds of 2 or more are kept, for example "3". A blank or
                 // non-integer entry writes an empty field without any message.
-                if (queryTemp > 1)
+                if (Convert.ToInt32(queryTimeoutTxt.Text) > 1)
                 {
                     optionsLine += queryTimeoutTxt.Text + ",";
                 }
@@ -523,13 +522,11 @@ namespace MOHQueryLauncher
             // WRITE OUT THE FILE
             System.IO.File.WriteAllText(_openForm.optionsFile, optionsLine);
 
-            {
-                success saveSuccess = new success("Your options have been successfully saved!");
-                saveSuccess.ShowDialog();
-                // The form closes only after the file is written and the confirmation dialog is
-                // dismissed.
-                this.Close();
-            }
+            success saveSuccess = new success("Your options have been successfully saved!");
+            saveSuccess.ShowDialog();
+            // The form closes only after the file is written and the confirmation dialog is
+            // dismissed.
+            this.Close();
         }
         private void Options_Load(object sender, EventArgs e)
         {
